@@ -7,6 +7,7 @@ using PluginContext = Resto.Front.Api.PluginContext;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
 using SailPlayPlugin;
+using Sentry;
 using Sentry.Serilog;
 using Serilog;
 using Serilog.Events;
