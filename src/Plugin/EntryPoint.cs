@@ -136,7 +136,7 @@ namespace Plugin
             
             try
             {
-                Awesome.Iiko.ViewSession.ViewSession.Shutdown();
+                ViewSession.Shutdown();
             }
             catch (Exception e)
             {
